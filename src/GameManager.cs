@@ -196,6 +196,8 @@ public class GameManager : MonoBehaviour {
 
         networkManager = GameObject.Find("NetworkManager");
 
+        bannerView = new BannerView("AD_UNIT_ID_PLACEHOLDER", AdSize.Banner, AdPosition.Bottom);
+        bannerView.LoadAd(new AdRequest.Builder().Build());
     }
 
     void Update () {
@@ -636,6 +638,9 @@ public class GameManager : MonoBehaviour {
 
         selectedMyDino = selDino;
 
+        myWinCount = SaveInfo.getSavedWinCount ();
+        myLoseCount = SaveInfo.getSavedLoseCount ();
+
         if (g_PlayMode == SINGLE_MODE) {
 
             // Gives a number from 1 to 8.
@@ -655,9 +660,6 @@ public class GameManager : MonoBehaviour {
             playUICanvas.enabled = true;
 
         } else if (g_PlayMode == MULTI_MODE) {
-
-            myWinCount = SaveInfo.getSavedWinCount ();
-            myLoseCount = SaveInfo.getSavedLoseCount ();
 
             // State 1 makes Update send the player info every 120 frames. waitPlayerInfoMsgFlag
             // lets the receive handler spawn the dinosaurs once.
@@ -1379,9 +1381,9 @@ public class GameManager : MonoBehaviour {
         Vector3 rightPos = rightDinoPlayer.transform.position;
 
         float stopDistance = 17.0f;
-        if ((leftPlayerInfo.name.StartsWith ("bronto")) && (rightPlayerInfo.name.StartsWith ("bronto"))) {
+        if ((leftDinoPlayer.name.StartsWith ("bronto")) && (rightDinoPlayer.name.StartsWith ("bronto"))) {
             stopDistance += 30.0f;
-        } else if ((leftPlayerInfo.name.StartsWith ("bronto")) || (rightPlayerInfo.name.StartsWith ("bronto"))) {
+        } else if ((leftDinoPlayer.name.StartsWith ("bronto")) || (rightDinoPlayer.name.StartsWith ("bronto"))) {
             stopDistance += 10.0f;
         }
 
