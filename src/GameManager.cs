@@ -554,7 +554,7 @@ public class GameManager : MonoBehaviour {
                 NetworkClient.allClients[0].RegisterHandler (MSG_TYPE_CONNECT_RESPONSE, RecvConnectResponseMsg_Handler);
                 NetworkClient.allClients[0].RegisterHandler (MSG_TYPE_PLAYER_INFO, RecvPlayerInfoMsg_Handler);
                 NetworkClient.allClients[0].RegisterHandler (MSG_TYPE_PLAY_CONTENT, RecvPlayContentMsg_Handler);
-                NetworkServer.RegisterHandler (MSG_TYPE_DISCONNECT_REQUEST, RecvDisConnectReqMsg_Handler);
+                NetworkClient.allClients[0].RegisterHandler (MSG_TYPE_DISCONNECT_REQUEST, RecvDisConnectReqMsg_Handler);
                 regHandlerFlag = true;
                 multiDebugLog ("registMsgHandler finished (Client)");
             }
@@ -876,6 +876,7 @@ public class GameManager : MonoBehaviour {
         playUICanvas.enabled = false;
 
         if (g_PlayMode == MULTI_MODE) {
+            SendDisConnectReqMsg ();
             networkManager.GetComponent<NetworkManagerHUD_Custom> ().closeNetwork ();
         }
 
@@ -1132,9 +1133,9 @@ public class GameManager : MonoBehaviour {
             saveData++;
             SaveInfo.saveComWinCount (saveData);
         } else {
-            saveData = SaveInfo.getSavedLoseCount ();
+            saveData = SaveInfo.getSavedMultiPenaltyLoseCount ();
             saveData++;
-            SaveInfo.saveLoseCount (saveData);
+            SaveInfo.saveMultiPenaltyLoseCount (saveData);
         }
 
         myLoseCount++;
@@ -1597,9 +1598,9 @@ public class GameManager : MonoBehaviour {
         DisConnectRequestMessage disConnReqMsg = new DisConnectRequestMessage();
         disConnReqMsg.magicCode = MAGIC_CODE;
         if (g_ServerFlag == true) {
-            NetworkServer.SendToClient (g_connClientId, MSG_TYPE_CONNECT_REQUEST, disConnReqMsg);
+            NetworkServer.SendToClient (g_connClientId, MSG_TYPE_DISCONNECT_REQUEST, disConnReqMsg);
         } else {
-            NetworkClient.allClients[0].Send(MSG_TYPE_CONNECT_REQUEST, disConnReqMsg);
+            NetworkClient.allClients[0].Send(MSG_TYPE_DISCONNECT_REQUEST, disConnReqMsg);
         }
         multiDebugLog("\n SendDisConnectReqMsg");
     }

@@ -29,6 +29,12 @@ public class NetworkManagerHUD_Custom : MonoBehaviour
 
   void Update()
   {
+        if (GameManager.g_NetworkCloseRequestFlag)
+        {
+            closeNetwork();
+            GameManager.g_NetworkCloseRequestFlag = false;
+        }
+
         // Connected takes priority; probing only runs while connecting and not yet connected.
         if( GameManager.g_NetworkConnectedFlag )
         {
@@ -156,6 +162,7 @@ public class NetworkManagerHUD_Custom : MonoBehaviour
         GameManager.g_NetworkConnectedFlag = false; 
         GameManager.g_NetworkConnectingFlag = false;
         GameManager.g_RcvdBroadCastMsgFlag = false;
+        GameManager.regHandlerFlag = false;
         GameManager.g_connClientId = 999;
     }
 
