@@ -54,7 +54,7 @@ public static class Scene
         game.multiWaitImage = MakeImage("waiting", game.multiUICanvas.transform);
         game.multiWaitImage.gameObject.SetActive(false);
         game.multiDinoSideImage = MakeImage("side", game.multiUICanvas.transform);
-        game.multiDinoSideImage.color = new Color(1f, 1f, 1f, 0f);
+        game.multiDinoSideImage.color = new Color { a = 0f };
         MakeDinoButtons(game, game.multiUICanvas.transform);
 
         game.playUICanvas = MakeCanvas("play", false);

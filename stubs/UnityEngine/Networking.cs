@@ -329,7 +329,7 @@ namespace UnityEngine.Networking
         public int broadcastInterval = 1000;
         public string broadcastData = "HELLO";
         public bool running;
-        public bool isServer;
+        bool isServer;
         UdpClient udp;
         byte[] message;
         DateTime nextBroadcast;

@@ -30,13 +30,13 @@ namespace UnityEngine.UI
     public class Text : Behaviour
     {
         public string text = string.Empty;
-        public Color color = new Color(1f, 1f, 1f, 1f);
+        public Color color = new Color { a = 1f };
     }
 
     public class Image : Behaviour
     {
         public Sprite sprite;
-        public Color color = new Color(1f, 1f, 1f, 1f);
+        public Color color = new Color { a = 1f };
     }
 
     public class Slider : Behaviour

@@ -163,7 +163,7 @@ namespace UnityEngine
         }
     }
 
-    public enum Space { World, Self }
+    public enum Space { World }
 
     public class Transform : Component
     {
@@ -184,8 +184,7 @@ namespace UnityEngine
 
         public void Translate(float x, float y, float z, Space relativeTo)
         {
-            Vector3 move = new Vector3(x, y, z);
-            position += relativeTo == Space.World ? move : rotation * move;
+            position += new Vector3(x, y, z);
         }
 
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
@@ -300,15 +299,7 @@ namespace UnityEngine
 
     public struct Color
     {
-        public float r, g, b, a;
-
-        public Color(float r, float g, float b, float a)
-        {
-            this.r = r;
-            this.g = g;
-            this.b = b;
-            this.a = a;
-        }
+        public float a;
     }
 
     public static class Random
