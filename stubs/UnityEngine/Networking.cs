@@ -136,9 +136,10 @@ namespace UnityEngine.Networking
             NetworkWriter body = new NetworkWriter();
             body.Write((UInt16)msgType);
             msg.Serialize(body);
+            byte[] data = body.ToArray();
             NetworkWriter frame = new NetworkWriter();
-            frame.Write((UInt16)body.ToArray().Length);
-            socket.Send(frame.ToArray().Concat(body.ToArray()).ToArray());
+            frame.Write((UInt16)data.Length);
+            socket.Send(frame.ToArray().Concat(data).ToArray());
             return true;
         }
 
