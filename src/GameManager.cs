@@ -455,9 +455,9 @@ public class GameManager : MonoBehaviour {
 
             } else if (roundCount == 3) {
 
-                // This runs on the step after finishFlag is set. The REPLAY label set by
-                // processGameResult keeps the result from being recorded twice.
-                if ((finishFlag == true) && (playUICanvas.GetComponentsInChildren<Button> () [0].GetComponentInChildren<Text> ().text != "REPLAY")) {
+                // This runs once finishFlag is set and each bar has paid what it owes or is empty.
+                // The REPLAY label set by processGameResult keeps the result from being recorded twice.
+                if ((finishFlag == true) && ((leftDecPoint == 0) || (playUICanvas.GetComponentsInChildren<Slider> () [0].value == 0)) && ((rightDecPoint == 0) || (playUICanvas.GetComponentsInChildren<Slider> () [1].value == 0)) && (playUICanvas.GetComponentsInChildren<Button> () [0].GetComponentInChildren<Text> ().text != "REPLAY")) {
                     processGameResult ();
                 }
 

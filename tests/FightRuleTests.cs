@@ -103,4 +103,22 @@ public class FightRuleTests
         float apart = Vector3.Distance(s.Get<GameObject>("leftDinoPlayer").transform.position, s.Get<GameObject>("rightDinoPlayer").transform.position);
         Assert.InRange(apart, 26.5f, 47f);
     }
+
+    [Fact]
+    public void TheMatchIsJudgedOnceTheLastThrowsPointsHaveDrained()
+    {
+        using Session s = Match();
+        Roll(s, 2, 1);
+        Roll(s, 2, 1);
+
+        s.Press("FIGHT", "ATTACK");
+        s.Set("RPSLeftArray", new[] { 1, 1, 1, 1, 2 });
+        s.Set("RPSRightArray", new[] { 2, 1, 1, 1, 1 });
+        s.Until(() => s.Fight.interactable);
+        s.Frames(10);
+        Assert.Equal(7f, s.Bar(0));
+        Assert.Equal(5f, s.Bar(1));
+        Assert.Equal("YOU WIN", s.Text(1));
+        Assert.Equal(1, SaveInfo.getSavedWinCount());
+    }
 }
