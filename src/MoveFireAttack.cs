@@ -26,8 +26,10 @@ public class MoveFireAttack : MonoBehaviour {
     void moveTowardsTarget(){
         Vector3 currentPos = transform.position; //当前位置
 
-        // Stops within 0.1 units without snapping to endPos.
-        if (Vector3.Distance(currentPos, endPos) > 0.1f){
+        // The last step lands on endPos instead of overshooting it.
+        if (Vector3.Distance(currentPos, endPos) <= speed * Time.deltaTime){
+            transform.position = endPos;
+        } else if (Vector3.Distance(currentPos, endPos) > 0.1f){
             Vector3 dir = endPos - currentPos;
             dir.Normalize();
             transform.Translate(dir.x * speed * Time.deltaTime, dir.y * speed * Time.deltaTime, dir.z * speed * Time.deltaTime, Space.World);

@@ -63,7 +63,11 @@ public class FightRuleTests
         MoveFireAttack fire = s.Clone("fire").GetComponent<MoveFireAttack>();
         Assert.Equal(-22f, fire.startPos.x);
         Assert.Equal(-153f, fire.endPos.x);
-        Assert.True(Vector3.Distance(fire.transform.position, fire.endPos) < 3f);
+        // Sent again at 0.03 seconds a frame, a trip of 33.3 frames, the fire stops on the loser.
+        fire.transform.position = fire.startPos;
+        for (int i = 0; i < 50; i++)
+            Loop.Frame(0.03f);
+        Assert.Equal(fire.endPos.ToString(), fire.transform.position.ToString());
     }
 
     [Fact]
