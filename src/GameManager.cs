@@ -883,7 +883,10 @@ public class GameManager : MonoBehaviour {
         bannerView.Hide();
 
         titleUICanvas.enabled = true;
-        addLoseCount ();
+        // A REPLAY label means the match is already over and its result recorded.
+        if (playUICanvas.GetComponentsInChildren<Button> () [0].GetComponentInChildren<Text> ().text != "REPLAY") {
+            addLoseCount ();
+        }
         // initGameSettings repositions both dinosaurs, so it must run before they are destroyed.
         // roundCount is then set back to 0 to stop the health drain in FixedUpdate.
         initGameSettings ();

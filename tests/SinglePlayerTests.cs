@@ -124,6 +124,13 @@ public class SinglePlayerTests
         Assert.False(s.game.playUICanvas.enabled);
         Assert.Equal(1, SaveInfo.getSavedLoseCount());
         Assert.Equal(1, SaveInfo.getSavedComWinCount());
+
+        // Leaving once the match is over adds no loss to its result.
+        s.Press("START", "SINGLE", "TREX");
+        PlayMatch(s);
+        int lost = SaveInfo.getSavedLoseCount();
+        s.Press("esc", "YES");
+        Assert.Equal(lost, SaveInfo.getSavedLoseCount());
         Assert.False(quit);
         s.Press("esc");
         Assert.True(quit);
