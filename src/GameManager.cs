@@ -262,8 +262,8 @@ public class GameManager : MonoBehaviour {
 
             } else if ((multiMsgState == 2) || (multiMsgState == 3)) {
 
-                // myDiceValue is 0 until this side rolls and is 0 again after goNextRound, so no
-                // value from the previous round is sent.
+                // myDiceValue is 0 until this side rolls and is 0 again after a tied roll and after
+                // goNextRound, so no value from an earlier roll is sent.
                 if (myDiceValue > 0) {
                     SendPlayContentMsg (myDiceValue, myRPSValueArr);
                 }
@@ -378,6 +378,7 @@ public class GameManager : MonoBehaviour {
                         resultFlag = false;
                         finishFlag = false;
                         attackTimerCount = 0;
+                        myDiceValue = 0;
                         playUICanvas.GetComponentsInChildren<Button> () [0].GetComponentInChildren<Text> ().text = "ATTACK";
                         playUICanvas.GetComponentsInChildren<Button> () [0].interactable = true;
                         dice6LeftObject.GetComponent<SpinObject> ().ready ();
@@ -431,6 +432,7 @@ public class GameManager : MonoBehaviour {
                         resultFlag = false;
                         finishFlag = false;
                         attackTimerCount = 0;
+                        myDiceValue = 0;
                         playUICanvas.GetComponentsInChildren<Button> () [0].GetComponentInChildren<Text> ().text = "ATTACK";
                         playUICanvas.GetComponentsInChildren<Button> () [0].interactable = true;
                         dice12LeftObject.GetComponent<SpinObject> ().ready ();
@@ -1520,6 +1522,9 @@ public class GameManager : MonoBehaviour {
                 playUICanvas.enabled = true;
 
                 waitPlayerInfoMsgFlag = false;
+                // The opponent is waiting for this side's info, and an ATTACK press ends its
+                // resends, so it is sent at once.
+                SendPlayerInfoMsg ();
             }
         }
 

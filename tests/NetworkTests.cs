@@ -64,7 +64,9 @@ public class NetworkTests
     /// </summary>
     static void Roll(Session s, Other other, int round, int faces)
     {
-        s.Press("FIGHT", "ATTACK");
+        if (s.Label == "FIGHT")
+            s.Press("FIGHT");
+        s.Press("ATTACK");
         Wait(s, () => other.content != null && other.content.roundCount == round);
         int mine = other.content.diceValue, theirs = mine < faces ? mine + 1 : mine - 1;
         other.Send(GameManager.MSG_TYPE_PLAY_CONTENT, new PlayContentMessage { roundCount = round, diceValue = theirs });
@@ -139,12 +141,26 @@ public class NetworkTests
         s.Press("BRONTOSAURUS");
         Wait(s, () => host.info != null);
         Assert.Equal(8, host.info.selectedDino);
+        host.info = null;
         host.Send(GameManager.MSG_TYPE_PLAYER_INFO, new PlayerInfoMessage { selectedDino = 3, winCount = 5, loseCount = 7 });
         Wait(s, () => s.game.playUICanvas.enabled);
         Assert.Equal("5 / 7", s.Record(s.game.leftPlayerInfo));
         Assert.Equal("0 / 0", s.Record(s.game.rightPlayerInfo));
         Assert.StartsWith("stegosaurus", s.Get<GameObject>("leftDinoPlayer").name);
         Assert.StartsWith("brontosaurus", s.Get<GameObject>("rightDinoPlayer").name);
+
+        // A tied roll is rolled again, and its value is not sent again.
+        s.Press("FIGHT", "ATTACK");
+        Wait(s, () => host.content != null);
+        // The game's info was sent again once it had the other's, though it attacked at once.
+        Assert.NotNull(host.info);
+        host.Send(GameManager.MSG_TYPE_PLAY_CONTENT, new PlayContentMessage { roundCount = 1, diceValue = host.content.diceValue });
+        Wait(s, () => s.Fight.interactable);
+        Assert.Equal("ATTACK", s.Label);
+        host.content = null;
+        int frames = 0;
+        Wait(s, () => ++frames > 250);
+        Assert.Null(host.content);
 
         Roll(s, host, 1, 6);
         Assert.Equal("ROUND 2", s.Text(0));
