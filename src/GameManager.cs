@@ -1215,17 +1215,21 @@ public class GameManager : MonoBehaviour {
     /// </summary>
     private void processRPSWinner(int winner) {
 
+        // On the client the left dinosaur is the opponent's, which decides its clip names.
+        int leftDino = ((g_PlayMode == MULTI_MODE) && (g_ServerFlag == false)) ? selectedOppoDino : selectedMyDino;
+        int rightDino = ((g_PlayMode == MULTI_MODE) && (g_ServerFlag == false)) ? selectedMyDino : selectedOppoDino;
+
         if (winner == 1) {
-            doDinoAction (leftDinoPlayer, selectedMyDino, "bite");
+            doDinoAction (leftDinoPlayer, leftDino, "bite");
             AudioSource.PlayClipAtPoint (mainTrexRoar, mainCamera.transform.position);
             rightDecPoint += 3;
         } else if (winner == 2) {
-            doDinoAction (rightDinoPlayer, selectedOppoDino, "bite");
+            doDinoAction (rightDinoPlayer, rightDino, "bite");
             AudioSource.PlayClipAtPoint (mainTrexRoar, mainCamera.transform.position);
             leftDecPoint += 3;
         } else if (winner == 0) {
-            doDinoAction (leftDinoPlayer, selectedMyDino, "bite");
-            doDinoAction (rightDinoPlayer, selectedOppoDino, "bite");
+            doDinoAction (leftDinoPlayer, leftDino, "bite");
+            doDinoAction (rightDinoPlayer, rightDino, "bite");
             AudioSource.PlayClipAtPoint (mainTrexRoar, mainCamera.transform.position);
         }
 
@@ -1380,8 +1384,12 @@ public class GameManager : MonoBehaviour {
     /// </summary>
     private void fightMoveTowardsDinos() {
 
-        doDinoAction (leftDinoPlayer, selectedMyDino, "run");
-        doDinoAction (rightDinoPlayer, selectedOppoDino, "run");
+        // On the client the left dinosaur is the opponent's, which decides its clip names.
+        int leftDino = ((g_PlayMode == MULTI_MODE) && (g_ServerFlag == false)) ? selectedOppoDino : selectedMyDino;
+        int rightDino = ((g_PlayMode == MULTI_MODE) && (g_ServerFlag == false)) ? selectedMyDino : selectedOppoDino;
+
+        doDinoAction (leftDinoPlayer, leftDino, "run");
+        doDinoAction (rightDinoPlayer, rightDino, "run");
 
         Vector3 leftPos = leftDinoPlayer.transform.position;
         Vector3 rightPos = rightDinoPlayer.transform.position;
@@ -1413,8 +1421,8 @@ public class GameManager : MonoBehaviour {
                 Space.World);
 
         } else {
-            doDinoAction (leftDinoPlayer, selectedMyDino, "idle");
-            doDinoAction (rightDinoPlayer, selectedOppoDino, "idle");
+            doDinoAction (leftDinoPlayer, leftDino, "idle");
+            doDinoAction (rightDinoPlayer, rightDino, "idle");
             // Arrival starts the throw judgements and zooms the camera in. initDicePosition moves
             // the camera back out.
             startRPSFightFlag = true;
