@@ -149,7 +149,7 @@ public class NetworkTests
         Assert.StartsWith("stegosaurus", s.Get<GameObject>("leftDinoPlayer").name);
         Assert.StartsWith("brontosaurus", s.Get<GameObject>("rightDinoPlayer").name);
 
-        // A tied roll is rolled again, and its value is not sent again.
+        // The first roll ties and is rolled again; its value is not sent again.
         s.Press("FIGHT", "ATTACK");
         Wait(s, () => host.content != null);
         // The game's info was sent again once it had the other's, though it attacked at once.
