@@ -1,11 +1,9 @@
 using System;
-using System.Runtime.InteropServices;
 using UnityEngine;
 using UnityEngine.Networking;
 
 namespace Unity
 {
-    [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
     public class GeneratedNetworkCode
     {
         public static void _WriteArrayInt32_None(NetworkWriter writer, System.Int32[] value)
