@@ -140,7 +140,7 @@ public class GameManager : MonoBehaviour {
     private int rightDecPoint;
 
     /// <summary>
-    /// 0 until a side is picked, 1 for left (this device becomes the server), 2 for right (the
+    /// 0 until a side is picked, LEFT_PLAYER (this device becomes the server) or RIGHT_PLAYER (the
     /// client).
     /// </summary>
     private int multiSideDirection;
@@ -833,7 +833,7 @@ public class GameManager : MonoBehaviour {
     }
 
     public void multiLeftDinoButtonFunc() {
-        multiSideDirection = 1;
+        multiSideDirection = LEFT_PLAYER;
         multiDinoSideImage.sprite = Resources.LoadAll<Sprite>("MultiSideDirection")[0];
         Color dinoSideColor = multiDinoSideImage.color;
         dinoSideColor.a = 255f;
@@ -841,7 +841,7 @@ public class GameManager : MonoBehaviour {
     }
 
     public void multiRightDinoButtonFunc() {
-        multiSideDirection = 2;
+        multiSideDirection = RIGHT_PLAYER;
         multiDinoSideImage.sprite = Resources.LoadAll<Sprite>("MultiSideDirection")[1];
         Color dinoSideColor = multiDinoSideImage.color;
         dinoSideColor.a = 255f;
@@ -859,9 +859,9 @@ public class GameManager : MonoBehaviour {
             multiGoButton.interactable = false;
             multiWaitImage.gameObject.SetActive (true);
 
-            if (multiSideDirection == 1) {
+            if (multiSideDirection == LEFT_PLAYER) {
                 g_ServerFlag = true;
-            } else if (multiSideDirection == 2) {
+            } else if (multiSideDirection == RIGHT_PLAYER) {
                 g_ServerFlag = false;
             }
 
@@ -1148,8 +1148,8 @@ public class GameManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Returns 0 for a tie, 1 when the left throw wins and 2 when the right throw wins. Throws are
-    /// 1 to 3: 1 beats 3, 2 beats 1, and 3 beats 2.
+    /// Returns 0 for a tie, LEFT_PLAYER when the left throw wins and RIGHT_PLAYER when the right
+    /// throw wins. Throws are 1 to 3: 1 beats 3, 2 beats 1, and 3 beats 2.
     /// </summary>
     private int checkRPSResult(int count, int leftRPSValue, int rightRPSValue) {
 
@@ -1184,23 +1184,23 @@ public class GameManager : MonoBehaviour {
             if (rightRPSValue == 1) {
                 return 0;
             } else if (rightRPSValue == 2) {
-                return 2;
+                return RIGHT_PLAYER;
             } else if (rightRPSValue == 3) {
-                return 1;
+                return LEFT_PLAYER;
             }
         } else if (leftRPSValue == 2) {
             if (rightRPSValue == 1) {
-                return 1;
+                return LEFT_PLAYER;
             } else if (rightRPSValue == 2) {
                 return 0;
             } else if (rightRPSValue == 3) {
-                return 2;
+                return RIGHT_PLAYER;
             }
         } else if (leftRPSValue == 3) {
             if (rightRPSValue == 1) {
-                return 2;
+                return RIGHT_PLAYER;
             } else if (rightRPSValue == 2) {
-                return 1;
+                return LEFT_PLAYER;
             } else if (rightRPSValue == 3) {
                 return 0;
             }
@@ -1219,11 +1219,11 @@ public class GameManager : MonoBehaviour {
         int leftDino = ((g_PlayMode == MULTI_MODE) && (g_ServerFlag == false)) ? selectedOppoDino : selectedMyDino;
         int rightDino = ((g_PlayMode == MULTI_MODE) && (g_ServerFlag == false)) ? selectedMyDino : selectedOppoDino;
 
-        if (winner == 1) {
+        if (winner == LEFT_PLAYER) {
             doDinoAction (leftDinoPlayer, leftDino, "bite");
             AudioSource.PlayClipAtPoint (mainTrexRoar, mainCamera.transform.position);
             rightDecPoint += 3;
-        } else if (winner == 2) {
+        } else if (winner == RIGHT_PLAYER) {
             doDinoAction (rightDinoPlayer, rightDino, "bite");
             AudioSource.PlayClipAtPoint (mainTrexRoar, mainCamera.transform.position);
             leftDecPoint += 3;
