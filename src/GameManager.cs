@@ -652,7 +652,7 @@ public class GameManager : MonoBehaviour {
 
             roundCount = 1;
 
-            setDinoPayersToGround (selectedMyDino, selectedOppoDino);
+            setDinoPlayersToGround (selectedMyDino, selectedOppoDino);
             doDinoAction (leftDinoPlayer, selectedMyDino, "idle");
             doDinoAction (rightDinoPlayer, selectedOppoDino, "idle");
             AudioSource.PlayClipAtPoint (startToFight, mainCamera.transform.position);
@@ -966,7 +966,7 @@ public class GameManager : MonoBehaviour {
         playUICanvas.GetComponentsInChildren<Image> () [1].enabled = false;
 
         leftDinoPlayer.transform.position = leftDinoPosition;
-        // These offsets must match the ones setDinoPayersToGround applies by dinosaur number.
+        // These offsets must match the ones setDinoPlayersToGround applies by dinosaur number.
         if (leftDinoPlayer.name.StartsWith("veloci")) {
             Vector3 dinoPos = leftDinoPlayer.transform.position;
             dinoPos.y += 7.0f;
@@ -1240,7 +1240,7 @@ public class GameManager : MonoBehaviour {
     /// For any number outside that range nothing is spawned and the player fields keep their
     /// previous values.
     /// </summary>
-    private void setDinoPayersToGround(int leftDino, int rightDino) {
+    private void setDinoPlayersToGround(int leftDino, int rightDino) {
 
         if ((leftDino > 0) && (leftDino < 9) && (rightDino > 0) && (rightDino < 9)) {
 
@@ -1511,13 +1511,13 @@ public class GameManager : MonoBehaviour {
 
             if (waitPlayerInfoMsgFlag == true) {
                 if (g_ServerFlag == true) {
-                    setDinoPayersToGround (selectedMyDino, selectedOppoDino);
+                    setDinoPlayersToGround (selectedMyDino, selectedOppoDino);
                     doDinoAction (leftDinoPlayer, selectedMyDino, "idle");
                     doDinoAction (rightDinoPlayer, selectedOppoDino, "idle");
                 } else {
                     // The arguments are swapped on the client so the server's dinosaur is always
                     // the left one.
-                    setDinoPayersToGround (selectedOppoDino, selectedMyDino);
+                    setDinoPlayersToGround (selectedOppoDino, selectedMyDino);
                     doDinoAction (leftDinoPlayer, selectedOppoDino, "idle");
                     doDinoAction (rightDinoPlayer, selectedMyDino, "idle");
                 }
