@@ -32,13 +32,13 @@ public class SpinObject : MonoBehaviour
 
     void Start()
     {
-        // Random.Range with int arguments excludes the maximum, so Start picks a period of 1 to 4.
         speed = NORMAL_SPEED;
 
         // 中心座標 必要
         objectPos = transform.position;
 
         // 回転時間
+        // Random.Range with int arguments excludes the maximum, so Start picks a period of 1 to 4.
         period = Random.Range(1, 5);
     }
 
